@@ -57,7 +57,7 @@ public static class PoopDriverConfigs {
     }
 
     public enum ControlType {
-        Spin,
+        WheelDrag,
         Tap
     }
 
@@ -69,6 +69,11 @@ public static class PoopDriverConfigs {
     public static bool versionIsOrAbove10Dot3;
 
     public static bool onAppLoaded = true;
+
+    /// <summary>
+    /// The page the internet check asks for; the host can point it at another address.
+    /// </summary>
+    public static string internetCheckUrl = "https://www.google.com/";
 
     // App IDS
     public static string itunesConnectAppId = "YOUR_ITUNES_CONNECT_APP_ID";

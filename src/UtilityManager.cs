@@ -49,7 +49,7 @@ public class UtilityManager: PrefabSingleton<UtilityManager> {
 	public IEnumerator CheckInternetAvailability(Action onSucceed, Action onFail) {
 		// Exactly one callback per run. Any network or HTTP error, including the 10 s timeout,
 		// calls onFail.
-		using(UnityWebRequest www = UnityWebRequest.Get("https://www.google.com/")) {
+		using(UnityWebRequest www = UnityWebRequest.Get(PoopDriverConfigs.internetCheckUrl)) {
 			www.timeout = 10;
 			yield return www.SendWebRequest();
 			if (www.isNetworkError || www.isHttpError) {
