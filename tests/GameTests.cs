@@ -1,4 +1,5 @@
 using System.Linq;
+using StandIn;
 using UnityEngine;
 using Xunit;
 
@@ -60,7 +61,7 @@ public class GameTests : GameTest {
 
     var screen = Crash();
     var stoppedAt = Player.position;
-    Assert.True(Printed("sound: HitWall"));
+    Assert.Single(Engine.Printed, line => line.StartsWith("sound: HitWall"));
     Assert.Contains("Canvas/ContinuePanel/Countdown slider 5.", screen);
     Assert.Contains("Canvas/ContinuePanel/Continue [button]", screen);
 
@@ -76,7 +77,7 @@ public class GameTests : GameTest {
     Open("game");
     Player.position = GameObject.FindGameObjectWithTag("Coin").transform.position;
     Do("wait 0.1");
-    Player.position = Vector3.zero;
+    Player.position = new Vector3(0, 0, 0);
     Crash();
 
     var screen = Do("wait 6");

@@ -57,7 +57,7 @@ public abstract class GameTest : IDisposable {
 public sealed class LoopbackPage : IDisposable {
   private readonly HttpListener _listener = new HttpListener();
   public readonly string Url = $"http://127.0.0.1:{FreePort()}/";
-  public int Requests;
+  public int Requests, Status = 200;
 
   public LoopbackPage() {
     _listener.Prefixes.Add(Url);
@@ -66,6 +66,7 @@ public sealed class LoopbackPage : IDisposable {
       while (true) {
         var context = await _listener.GetContextAsync();
         Requests++;
+        context.Response.StatusCode = Status;
         context.Response.Close();
       }
     });

@@ -17,7 +17,7 @@ public class HomeTests : GameTest {
     Assert.Contains("SettingsPanel/SoundOff [button]", Do("click Settings"));
     Assert.Contains("Canvas/BestLevel \"BEST LEVEL\\n2\"", screen);
     Assert.Contains("DailyRewardsPopup/Claim [button]", screen);
-    Assert.True(Printed("ad: banner"));
+    Assert.True(Printed("ad: banner YOUR_MOPUB_ANDROID_BANNER_AD_UNIT_ID at TopCenter"));
     Assert.Equal(1, PlayerPrefs.GetInt("timesLoaded"));
     Assert.Equal(1, Page.Requests);
     Assert.DoesNotContain("Canvas/Mask", screen);
