@@ -56,7 +56,6 @@ namespace UnityEngine {
     }
 
     public GameObject gameObject => this;
-    public bool activeSelf => _activeSelf;
     public bool activeInHierarchy => !_destroyed && _activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
     public void SetActive(bool value) {
