@@ -176,6 +176,14 @@ public class HomeTests : GameTest {
     Do("click Exit");
     Assert.True(Engine.HasQuit);
 
+    // Quitting right after the switch: the game scene has started, so the quit saves the shop.
+    Launch();
+    Open("home");
+    Assert.Contains("\"LEVEL 1\"", Do("click TapToStart"));
+    Do("quit");
+    Assert.NotEqual("", PlayerPrefs.GetString("vehicleBuyStates"));
+    Assert.False(Printed("Exception"));
+
     Launch();
     PlayerPrefs.SetInt("coins", 100);
     Open("game");
