@@ -36,11 +36,7 @@ namespace UnityEngine {
     public static string operatingSystem => "Android OS 10 / API-29";
   }
 
-  public enum NetworkReachability {
-    NotReachable,
-    ReachableViaCarrierDataNetwork,
-    ReachableViaLocalAreaNetwork
-  }
+  public enum NetworkReachability { }
 
   public static class LayerMask {
     public static int NameToLayer(string layerName) => Engine.Layers.IndexOf(layerName);
