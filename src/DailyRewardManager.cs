@@ -97,11 +97,10 @@ public class DailyRewardManager : PrefabSingleton<DailyRewardManager> {
   }
 
   private void IncrementRewardIndex() {
-    // The field itself is not wrapped, only the saved value; after the last reward the field
-    // equals rewards.Count until the next load.
+    // After the last reward both the field and the saved value wrap to the first day.
     var nextRewardIndex = ++_currentRewardIndex;
     if (_currentRewardIndex == rewards.Count) {
-      nextRewardIndex = 0;
+      nextRewardIndex = _currentRewardIndex = 0;
     }
     PlayerPrefs.SetInt("dailyRewardIndex", nextRewardIndex);
   }

@@ -446,9 +446,15 @@ public class GameManager : MonoBehaviour {
     }
     else {  // Use stored player data
       _vehiclesBuyState = JsonConvert.DeserializeObject<List<PoopDriverConfigs.VehicleBuyState>>(vehicleBuyStates);
+
+      // Vehicles added since the states were saved get the same states as new player data
+      for (int i = _vehiclesBuyState.Count; i < vehiclesList.childCount; i++) {
+        _vehiclesBuyState.Add(i < 7 ? PoopDriverConfigs.VehicleBuyState.Owned : PoopDriverConfigs.VehicleBuyState.CoinLocked);
+      }
     }
 
-    // This key differs from the one InitializeGame and SaveBuyState use for the selected vehicle.
+    // The same key as PoopDriverConfigs.selectedVehicleIdPlayerPrefsCode, which InitializeGame and
+    // SaveBuyState use for the selected vehicle.
     _selectedVehicleId = PlayerPrefs.GetInt("selectedVehicle", 0);  // current unity poop as default
   }
 

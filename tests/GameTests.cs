@@ -154,6 +154,15 @@ public class GameTests : GameTest {
     screen = Do("click SelectPoop");
     Assert.Contains("Vehicles/Eggplant/Cost \"Eggplant\"", screen);
     Assert.Contains("Vehicles/Eggplant/OwnedCheckmark", screen);
+
+    // States saved before more vehicles were added: the new ones start locked.
+    PlayerPrefs.SetString("vehicleBuyStates", "[0,0,0,0,0,0,0,0]");
+    Open("game");
+    Crash();
+    Do("click NoThanks");
+    screen = Do("click SelectPoop");
+    Assert.Contains("Vehicles/Broccoli/Cost \"Broccoli\"", screen);
+    Assert.Contains("Vehicles/Eggplant/LockIcon", screen);
   }
 
   [Fact]

@@ -54,6 +54,10 @@ public class RuleTests : GameTest {
 
     Assert.Equal(100, PlayerPrefs.GetInt("coins"));
     Assert.Equal(0, PlayerPrefs.GetInt("dailyRewardIndex"));
+
+    // Claimed again in the same session, the next claim pays the first day.
+    UnityEngine.Object.FindObjectOfType<DailyRewardManager>().ClaimReward();
+    Assert.Equal(110, PlayerPrefs.GetInt("coins"));
   }
 
   [Fact]
