@@ -517,12 +517,11 @@ public class GameManager : MonoBehaviour {
       // Buying takes coins from the cached balance and saves it at once; the new owned state is
       // saved only in SaveBuyState.
       if (_currentCoinBalance >= vehicle.cost) {
-        int balance = _currentCoinBalance - vehicle.cost;
-        _currentCoinBalance = balance;
+        _currentCoinBalance -= vehicle.cost;
         PlayerPrefs.SetInt("coins", _currentCoinBalance);
 
         // This text has no coin sprite prefix, unlike the other balance updates.
-        uiController.currentBalanceAmount.text = balance.ToString();
+        uiController.currentBalanceAmount.text = _currentCoinBalance.ToString();
         vehicle.lockIcon.gameObject.SetActive(false);
         vehicle.coinIcon.gameObject.SetActive(false);
         vehicle.vehicleIcon.gameObject.SetActive(true);
@@ -537,18 +536,16 @@ public class GameManager : MonoBehaviour {
       return;
     }
 
-    Vehicle nextVehicle = vehicle;
-
     // Only change UI if vehicle is owned
     _lastSelectedVehicle.ownedCheckmark.gameObject.SetActive(false);
 
     // Change size of next Text, else original Text will be shorter and will be misaligned
-    nextVehicle.costText.rectTransform.sizeDelta = new Vector2(120f, 50f);
-    nextVehicle.costText.rectTransform.localPosition = new Vector2(5f, nextVehicle.costText.rectTransform.localPosition.y);
+    vehicle.costText.rectTransform.sizeDelta = new Vector2(120f, 50f);
+    vehicle.costText.rectTransform.localPosition = new Vector2(5f, vehicle.costText.rectTransform.localPosition.y);
 
-    nextVehicle.ownedCheckmark.gameObject.SetActive(true);
+    vehicle.ownedCheckmark.gameObject.SetActive(true);
     _selectedVehicleId = vehicle.id;
-    _lastSelectedVehicle = nextVehicle;
+    _lastSelectedVehicle = vehicle;
   }
 
   void OnCloseButton() {

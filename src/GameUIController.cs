@@ -292,7 +292,6 @@ public class GameUIController : MonoBehaviour
 
     public void WatchAdForVehicleButton()
     {
-        var currentSeletedButton = EventSystem.current.currentSelectedGameObject;
         PrefabSingleton<AudioManager>.Instance.PlaySfxClip(AudioManager.SfxClip.ButtonClick);
     }
 

@@ -159,10 +159,9 @@ public class RoadManager: MonoBehaviour {
 				y = Random.Range(colliderMinPointY, colliderMaxPointY);
 			}
 			
-			Vector3 temp = new Vector3(x, y, 0);
 			GameObject coinPrefab = Instantiate(Resources.Load("prefabs/coin") as GameObject);
 			coinPrefab.transform.parent = road.transform;
-			coinPrefab.transform.position = temp;
+			coinPrefab.transform.position = new Vector3(x, y, 0);
 			coinsGenerated.Add(coinPrefab);
 		}
 	}

@@ -84,7 +84,6 @@ public class UtilityManager: PrefabSingleton<UtilityManager> {
 		// Level comes from PlayerPrefs and defaults to 1.
 		int score = PlayerPrefs.GetInt("currentLevel", 1);
 		string message = "OMG! I am on Level " + (score) + " in Food Driver Can you do better?";
-		string link = "<Link to app in app store>";
 		
 		EtceteraAndroid.shareWithNativeShareIntent (message, string.Empty, "Share", path);
 	}

@@ -6,8 +6,6 @@ public class WheelDragZone: MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 	public SteeringWheel steeringWheel;
 	
 	public void OnBeginDrag(PointerEventData eventData) {
-		Vector3 temp = steeringWheel.transform.position;
-		
 		// Regardless of where the player set the initial pointer to, set it in front of the car
 		steeringWheel.initialPointer = Vector2.up;
 	}
