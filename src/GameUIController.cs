@@ -71,7 +71,7 @@ public class GameUIController : MonoBehaviour
     /// The events are invoked without a null check, so each button handler throws if nothing has
     /// subscribed to its event.
     /// </summary>
-    public delegate void OnPlayDelegate(bool generateCourse, bool restart, bool victory);
+    public delegate void OnPlayDelegate(bool generateCourse, bool continued, bool victory);
     public event OnPlayDelegate OnPlay;
 
     public delegate void OnResumeAfterContinueDelegate();
@@ -122,7 +122,7 @@ public class GameUIController : MonoBehaviour
 
     public void Play()
     {
-        // The flags are generateCourse, restart and victory. Play passes victory true, while Retry
+        // The flags are generateCourse, continued and victory. Play passes victory true, while Retry
         // passes it false.
         OnPlay(true, false, true);
         PrefabSingleton<AudioManager>.Instance.PlaySfxClip(AudioManager.SfxClip.ButtonClick);
@@ -284,8 +284,8 @@ public class GameUIController : MonoBehaviour
     {
         // The clicked button must be a direct child of an object with a Vehicle component.
         // Otherwise vehicle is null, or the lookup throws if nothing is selected.
-        var currentSeletedButton = EventSystem.current.currentSelectedGameObject;
-        var vehicle = currentSeletedButton.transform.parent.GetComponent<Vehicle>();
+        var currentSelectedButton = EventSystem.current.currentSelectedGameObject;
+        var vehicle = currentSelectedButton.transform.parent.GetComponent<Vehicle>();
         OnSelectVehicle(vehicle);
         PrefabSingleton<AudioManager>.Instance.PlaySfxClip(AudioManager.SfxClip.ButtonClick);
     }

@@ -105,8 +105,8 @@ public class RoadManager: MonoBehaviour {
 	private void ClearCoins() {
 		
 		for(int i = 0; i<coinsGenerated.Count; i++) {
-			GameObject coinPrefab = coinsGenerated[i];
-			Destroy(coinPrefab);
+			GameObject coin = coinsGenerated[i];
+			Destroy(coin);
 		}
 		coinsGenerated.Clear();
 	}
@@ -159,10 +159,10 @@ public class RoadManager: MonoBehaviour {
 				y = Random.Range(colliderMinPointY, colliderMaxPointY);
 			}
 			
-			GameObject coinPrefab = Instantiate(Resources.Load("prefabs/coin") as GameObject);
-			coinPrefab.transform.parent = road.transform;
-			coinPrefab.transform.position = new Vector3(x, y, 0);
-			coinsGenerated.Add(coinPrefab);
+			GameObject coin = Instantiate(Resources.Load("prefabs/coin") as GameObject);
+			coin.transform.parent = road.transform;
+			coin.transform.position = new Vector3(x, y, 0);
+			coinsGenerated.Add(coin);
 		}
 	}
 	

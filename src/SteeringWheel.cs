@@ -18,9 +18,9 @@ public class SteeringWheel: MonoBehaviour {
 	public bool stopDrag;
 	
 	void Start() {
-		Vector3 temp = this.transform.position;
+		Vector3 wheelPosition = this.transform.position;
 		// Reference one unit above the wheel. WheelDragZone resets it to Vector2.up at drag start.
-		initialPointer = new Vector2(temp.x, temp.y) + Vector2.up;
+		initialPointer = new Vector2(wheelPosition.x, wheelPosition.y) + Vector2.up;
 	}
  
 	void Update() {

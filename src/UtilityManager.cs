@@ -82,8 +82,8 @@ public class UtilityManager: PrefabSingleton<UtilityManager> {
 	
 	private void AndroidScreenshotCallback(string path) {
 		// Level comes from PlayerPrefs and defaults to 1.
-		int score = PlayerPrefs.GetInt("currentLevel", 1);
-		string message = "OMG! I am on Level " + (score) + " in Food Driver Can you do better?";
+		int level = PlayerPrefs.GetInt("currentLevel", 1);
+		string message = "OMG! I am on Level " + level + " in Food Driver Can you do better?";
 		
 		EtceteraAndroid.shareWithNativeShareIntent (message, string.Empty, "Share", path);
 	}
